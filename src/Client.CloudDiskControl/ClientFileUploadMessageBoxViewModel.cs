@@ -12,7 +12,6 @@ using Client.Infrastructure.Utilities;
 using Client.Infrastructure.ViewModel;
 using Client.CloudDiskControl.Log;
 using Client.CloudDiskControl.ProgressBarList;
-using Microsoft.Runtime.CompilerServices;
 using Microsoft.Practices.Prism.Commands;
 using System;
 using System.Collections.Generic;

@@ -1,11 +1,9 @@
-using Client.CloudDiskControl.ProgressBarList.ProgressBarModels;
 using Microsoft.Practices.Prism.ViewModel;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MahApps.Metro.Controls.Dialogs;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using NotificationRequest = Microsoft.Practices.Prism.Interactivity.InteractionRequest.Notification;
 using System.Windows.Controls;
 using MahApps.Metro.Controls;
 using Client.Infrastructure.ServiceInterface;
@@ -18,7 +16,6 @@ using Client.CloudDiskControl.ProgressBarList;
 using Model;
 using Calvinia.Contracts.DataProvider;
 using Calvinia.Contracts.Class;
-using Client.CloudDiskControl.ProgressBarList.ProgressBarController;
 
 namespace Client.CloudDiskControl
 {

@@ -107,7 +107,7 @@ namespace Client.CloudDiskControl.ProgressBarList
                 itemConcel.Click += new EventHandler(itemConcel_Click);
                 contextMenu.Items.Add(itemConcel);
                 int index = 0;
-                itemConcel.Enabled = false;
+                itemConcel.Enabled = true;
                 //判断文件名是否带支持类型。
                 foreach (TypeSizeMapping typeSizeMapping in ClientFileUploadMessageBoxViewModel.SupportedFileTypeAndSize)
                 {

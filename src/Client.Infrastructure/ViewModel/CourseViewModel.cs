@@ -1,0 +1,9 @@
+namespace Client.Infrastructure.ViewModel
+{
+    /// <summary>
+    /// 课程
+    /// </summary>
+    public class CourseViewModel
+    {
+    }
+}
