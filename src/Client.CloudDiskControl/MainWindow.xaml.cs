@@ -125,12 +125,14 @@ namespace Client.CloudDiskControl
             BackgroundWorker1.WorkerReportsProgress = true;
             BackgroundWorker1.WorkerSupportsCancellation = true;
             IsUpload = true;
+            if (BackgroundWorker1.IsBusy)
+                return;
             BackgroundWorker1.RunWorkerAsync();
         }
 
         public void StopSendFile()
         {
-            BackgroundWorker1.WorkerReportsProgress = false;
+            BackgroundWorker1.CancelAsync();
             BackgroundWorker1.WorkerSupportsCancellation = false;
             IsUpload = false;
         }
@@ -272,8 +274,11 @@ namespace Client.CloudDiskControl
         //任务已经完成
         private void BackgroundWorker1_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
-            label2.Content = string.Format(" 发送已经成功！  请等待服务器反馈结果。");
-            label2.UpdateLayout();
+            if (progressBar1.Value == 100)
+            {
+                label2.Content = string.Format(" 发送已经成功！  请等待服务器反馈结果。");
+                label2.UpdateLayout();
+            }
 
             UpdateBtnUiText(btnUploadFile, statusSend);
         }
@@ -342,7 +347,7 @@ namespace Client.CloudDiskControl
                 jsonFilePostModel = new JsonFilePostModel();
                 jsonFilePostModel.FillWithCloudProcessInfoModel(result, LoginUserName, fileName);
 
-                FileUploadCallBack(jsonFilePostModel);
+                FileUploadCallBack?.Invoke(jsonFilePostModel);
 
                 UpdateLabelUiText(label2, result.M00_Succeeded ? "上传成功" : "上传失败");
 
@@ -353,6 +358,10 @@ namespace Client.CloudDiskControl
                 LogCls.WriteLog(LogCls.LogErrorPath, fileName + "  失败！ \r" + msg);
                 LogCls.WriteLog(LogCls.LogPath, "<ChatRoomService.UploadFile>__________" + msg);
                 UpdateLabelUiText(label2, "失败：" + msg);
+            }
+            catch (Exception ex)
+            {
+                UpdateLabelUiText(label2, "失败：" + ex.Message);
             }
         }
     }

@@ -9,9 +9,9 @@ namespace Client.CloudDiskControl.Tests
     public class LogAndSizeTests
     {
         [Fact]
-        public void WriteLogCreatesTheLogThenAppends()
+        public void WriteLogCreatesTheLogAndItsFolderThenAppends()
         {
-            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".txt");
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), "ClientLog.txt");
 
             LogCls.WriteLog(path, "第一条");
             LogCls.WriteLog(path, "第二条");

@@ -34,6 +34,7 @@ namespace Client.CloudDiskControl.Log
             //文件是否存在，不能存在则进行创建
             if (!File.Exists(path))
             {
+                Directory.CreateDirectory(Path.GetDirectoryName(path));
                 //创建File文件流
                 FileStream fs = new FileStream(path, FileMode.Create, FileAccess.Write);
                 //创建日志文件写入流
