@@ -191,7 +191,7 @@ namespace Client.CloudDiskControl
                 }
                 catch (Exception ex)
                 {
-                    MessageBox.Show(ex.Message.ToString());
+                    MessageBox.Show(ex.Message);
 
                     stream = null;
                 }
@@ -223,13 +223,13 @@ namespace Client.CloudDiskControl
                     }
                     for(int i = 0; i < openFileDialog.FileNames.Length; i++) 
                     {
-                        string name = openFileDialog.FileNames[i].ToString();
+                        string name = openFileDialog.FileNames[i];
                         ProgressBarLogic.GetInstance().AddListItem(ProgressBarLogic.strStatusUploading, 1d, name);
                     }
                     
                     for (int i = 0; i < openFileDialog.FileNames.Length; i++)
                     {
-                        string picPath = openFileDialog.FileNames[i].ToString();
+                        string picPath = openFileDialog.FileNames[i];
                         fileName += picPath+";";
 
                         await UploadFileByName(picPath);
@@ -270,8 +270,8 @@ namespace Client.CloudDiskControl
                     }
                     catch (Exception ex)
                     {
-                        string s = ex.Message.ToString() + "在多文件上传中，窗体已经在第一次执行了Hide方法。";
-                        LogCls.WriteLog(LogCls.LogPath, "<ChatRoomService.UploadFileByName>-01__________" + ex.Message.ToString());
+                        //在多文件上传中，窗体已经在第一次执行了Hide方法。
+                        LogCls.WriteLog(LogCls.LogPath, "<ChatRoomService.UploadFileByName>-01__________" + ex.Message);
                     }
 
                     var uploadingFile = new FileInfo(fileName);
@@ -293,8 +293,7 @@ namespace Client.CloudDiskControl
             }
             catch (Exception ex)
             {
-                string s = ex.Message.ToString();
-                LogCls.WriteLog(LogCls.LogPath, "<ChatRoomService.UploadFileByName>-02__________" + ex.Message.ToString());
+                LogCls.WriteLog(LogCls.LogPath, "<ChatRoomService.UploadFileByName>-02__________" + ex.Message);
             }
 
            
@@ -314,8 +313,7 @@ namespace Client.CloudDiskControl
             }
             catch (Exception ex)
             {
-                string s = ex.Message.ToString();
-                LogCls.WriteLog(LogCls.LogPath, "<ChatRoomService.UploadFileAndCllBack>__________" + ex.Message.ToString());
+                LogCls.WriteLog(LogCls.LogPath, "<ChatRoomService.UploadFileAndCllBack>__________" + ex.Message);
             }
         }
 
@@ -373,8 +371,8 @@ namespace Client.CloudDiskControl
             catch (Exception ex)
             {
 
-                LogCls.WriteLog(LogCls.LogPath, " 取消上传失败！ " + ex.Message.ToString());
-                LogCls.WriteLog(LogCls.LogPath, "<ChatRoomService.ConcelUploadFile>__________" + ex.Message.ToString());
+                LogCls.WriteLog(LogCls.LogPath, " 取消上传失败！ " + ex.Message);
+                LogCls.WriteLog(LogCls.LogPath, "<ChatRoomService.ConcelUploadFile>__________" + ex.Message);
             }
         }
         #region 上传附件信息
@@ -384,7 +382,7 @@ namespace Client.CloudDiskControl
         /// </summary>        
         public async Task<FileModel> UploadAttachment(FileInfo uploadingFile)
         {
-            _controler = await DialogManager.ShowProgressAsync((MetroWindow)Application.Current.MainWindow, ("上传中……"), uploadingFile.FullName);
+            _controler = await DialogManager.ShowProgressAsync((MetroWindow)Application.Current.MainWindow, "上传中……", uploadingFile.FullName);
 
             try
             {
@@ -393,8 +391,7 @@ namespace Client.CloudDiskControl
 
                 var jmodel = new JsonAttachmentRegistrationModel();
                 jmodel.FillWithCloudProcessInfoModel(cloudInfo, _loginBusinessService.CurrentUser.UserName, uploadingFile.Name);
-                var ti = "111";
-                var attachment = await _attachmentWebApiService.GetAttachmentFileById(ti);
+                var attachment = await _attachmentWebApiService.GetAttachmentFileById("111");
 
                 if (_controler.IsOpen)
                 {
@@ -409,7 +406,7 @@ namespace Client.CloudDiskControl
             catch (Exception ex)
             {
                 WhenFailed(uploadingFile.Name);
-                LogCls.WriteLog(LogCls.LogPath, "<ChatRoomService.UploadAttachment>__________" + ex.Message.ToString());
+                LogCls.WriteLog(LogCls.LogPath, "<ChatRoomService.UploadAttachment>__________" + ex.Message);
             }
             return null;
         }

@@ -55,8 +55,7 @@ namespace Client.CloudDiskControl
         //删除临时文件方法
         public async void DeleteTempFile(string tempFileName)
         {
-            var task = Task.Factory.StartNew<bool>(() => FileTransferUtilities.DeleteTempFile(tempFileName));
-            bool deleted = await task;
+            bool deleted = await Task.Factory.StartNew<bool>(() => FileTransferUtilities.DeleteTempFile(tempFileName));
 
             if (deleted)
             {
@@ -227,13 +226,13 @@ namespace Client.CloudDiskControl
                                     }
                                     else
                                     {
-                                        writer.Seek(int.Parse(leng.ToString()), SeekOrigin.Current);
+                                        writer.Seek((int)leng, SeekOrigin.Current);
                                         leng = 0;
                                     }
                                 }
                             }
                             else
-                                writer.Seek(int.Parse(leng.ToString()), SeekOrigin.Begin);
+                                writer.Seek((int)leng, SeekOrigin.Begin);
                             writer.Write(file.Data);
                             file.Offset = fs.Length;
                             file.Data = null;
@@ -276,7 +275,7 @@ namespace Client.CloudDiskControl
         {
             if (progressBar1.Value == 100)
             {
-                label2.Content = string.Format(" 发送已经成功！  请等待服务器反馈结果。");
+                label2.Content = " 发送已经成功！  请等待服务器反馈结果。";
                 label2.UpdateLayout();
             }
 
@@ -339,11 +338,9 @@ namespace Client.CloudDiskControl
             CloudProcessInfo result = null;
             JsonFilePostModel jsonFilePostModel = null;
 
-            Func<CloudProcessInfo> func = new Func<CloudProcessInfo>(() => FileTransferUtilities.UploadFile(fileName));
-
             try
             {
-                result = await Task.Factory.StartNew<CloudProcessInfo>(func);
+                result = await Task.Factory.StartNew<CloudProcessInfo>(() => FileTransferUtilities.UploadFile(fileName));
                 jsonFilePostModel = new JsonFilePostModel();
                 jsonFilePostModel.FillWithCloudProcessInfoModel(result, LoginUserName, fileName);
 

@@ -141,7 +141,7 @@ namespace Client.CloudDiskControl.ProgressBarList
             }
             catch (Exception ex)
             {
-                LogCls.WriteLog(LogCls.LogPath, "<ProgressBarControl.itemConcel_Click>__________" + ex.Message.ToString());
+                LogCls.WriteLog(LogCls.LogPath, "<ProgressBarControl.itemConcel_Click>__________" + ex.Message);
             }
         }
 

@@ -135,7 +135,7 @@ namespace Client.CloudDiskControl.ProgressBarList
             }
             catch (Exception ex)
             {
-                LogCls.WriteLog(LogCls.LogPath, "<ProgressBarLogic.ReSetItem>__________" + ex.Message.ToString());
+                LogCls.WriteLog(LogCls.LogPath, "<ProgressBarLogic.ReSetItem>__________" + ex.Message);
             }
         }
 
