@@ -321,7 +321,7 @@ namespace Client.CloudDiskControl
         /// <summary>
         /// 初始化
         /// </summary>
-        public async void Func()
+        public async void ShowUploadList()
         {
             await metroMessageBoxService.ShowUploadMultipleAttachmentMessageBox();
         }
@@ -332,7 +332,7 @@ namespace Client.CloudDiskControl
         public async  Task<JsonFilePostModel> UploadFile(FileInfo uploadingFile)
         {
             System.Windows.Application.Current.Dispatcher.Invoke(
-                DispatcherPriority.Normal, new DeleFunc(Func));
+                DispatcherPriority.Normal, new DeleFunc(ShowUploadList));
             try
             {
                 Action<string, double> setPersentDelege = new Action<string, double>(ProgressBarLogic.GetInstance().ProgressBarListSetPersent);                                                            

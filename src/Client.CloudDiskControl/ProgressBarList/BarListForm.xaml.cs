@@ -12,17 +12,17 @@ namespace Client.CloudDiskControl.ProgressBarList
         public BarListForm()
         {
             InitializeComponent();
-            this.Loaded += new RoutedEventHandler(UserControl1_Loaded);
-            this.Closing += new CancelEventHandler(UserControl1_Closing);
+            this.Loaded += new RoutedEventHandler(BarListForm_Loaded);
+            this.Closing += new CancelEventHandler(BarListForm_Closing);
         }
 
-        private void UserControl1_Closing(object sender, CancelEventArgs e)
+        private void BarListForm_Closing(object sender, CancelEventArgs e)
         {
             ProgressBarLogic.GetInstance().ClearProgressBarList();
             ProgressBarLogic.isWindowShowing = false;
         }
 
-        private void UserControl1_Loaded(object sender, RoutedEventArgs e)
+        private void BarListForm_Loaded(object sender, RoutedEventArgs e)
         {
             this.Title = "上传列表(请最多选择10个文件)";
             this.ShowMaxRestoreButton = false;
